@@ -349,6 +349,15 @@ namespace TortaVel
 		{
 			if (this.CheckTextBox())
 			{
+				// com_ExtTOVal is a single byte, so values above 255 are refused and the dialog
+				// stays open with nothing stored. It is taken before the file is written, which
+				// holds it.
+				if (Convert.ToUInt32(TOtextBox.Text) > 255 )
+				{
+					MessageBox.Show("Timeout Max Value is 255 !!","Error",MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					return;
+				}
+				mainform.module.com_ExtTOVal = Convert.ToByte(TOtextBox.Text);
 				// CheckTextBox has already limited the text to 1–247, so the conversion to a byte
 				// cannot overflow.
 				this.mainform.module.comnetid = Convert.ToByte(NetIDtextBox.Text);
@@ -389,19 +398,7 @@ namespace TortaVel
                 {
                     throw;
                 }
-				
-				// com_ExtTOVal is a single byte, so values above 255 are refused and the dialog
-				// stays open.
-				if (Convert.ToUInt32(TOtextBox.Text) > 255 )
-				{
-					MessageBox.Show("Timeout Max Value is 255 !!","Error",MessageBoxButtons.OK, MessageBoxIcon.Hand);
-					return;
-				}
-				else
-				{
-                    mainform.module.com_ExtTOVal = Convert.ToByte(TOtextBox.Text);
-                    this.Close();
-				}	
+                this.Close();
 
 				
 				

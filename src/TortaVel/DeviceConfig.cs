@@ -1261,12 +1261,12 @@ namespace TortaVel
 
             for (int i = 0; i < this.mainform.module.MAX_USER_CMD; i++)
             {
-                // in_offset sits in its own block after all command records, one byte per index,
-                // and the records themselves hold no in_offset byte. This must stay in step with
-                // SaveSetting.
+                // in_offset sits in its own block after all command records, one byte per user
+                // command, from the first user slot on, and the records themselves hold no
+                // in_offset byte. This must stay in step with SaveSetting.
                 count = (uint)(i + (10 * (this.mainform.module.MAX_USER_CMD + (this.mainform.module.MAX_MODULE * 2))) + (15 * this.mainform.module.MAX_MODULE) + 19);
 
-                chart.cmd[i].setting.in_offset = (byte)(buf[count]);
+                chart.cmd[i + (this.mainform.module.MAX_MODULE * 2)].setting.in_offset = (byte)(buf[count]);
             }
         }
 
@@ -1343,7 +1343,7 @@ namespace TortaVel
             {
                 count = (uint)(i + (10 * (this.mainform.module.MAX_USER_CMD + (this.mainform.module.MAX_MODULE * 2))) + (15 * this.mainform.module.MAX_MODULE) + 19);
 
-                buf[count] = (byte)(chart.cmd[i].setting.in_offset);
+                buf[count] = (byte)(chart.cmd[i + (this.mainform.module.MAX_MODULE * 2)].setting.in_offset);
             }
         }
 
