@@ -216,6 +216,11 @@ public class DataTests
             Assert.Equal("40 00 00", cmd6.Cells[6].Value);
             Ui.Click(map, "Read_BTN_Click");
             ui.Until(() => Ui.Get<Button>(map, "Read_BTN").Enabled);
+            cmd6.Cells[7].Value = "GG";
+            Ui.Click(map, "Write_BTN_Click");
+            Assert.Equal(0, form.module.iScanUserProcess);
+            ui.Pump(200);
+            Assert.Equal("Error: Out Data : 1 hex bytes are needed, such as 00 1F", ui.Messages.Last());
 
             // Command 0, once after the reset, and command 6, once after its write.
             DeviceDiag diag = OpenFrom<DeviceDiag>(form, "Device_diag_PB_Click");

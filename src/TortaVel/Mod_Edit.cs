@@ -226,9 +226,9 @@ namespace TortaVel
         {
             // The channel indexes DeviceConfig's eight-channel table; a short address is six bits
             // and the device id travels as 24 bits.
-            if (Check(mchtextBox, 0, 7, "HART Channel") && Check(mpreambletextBox, 5, 20, "Preamble Length")
-                && Check(maddresstextBox, 0, 63, "Module Address") && Check(mmanufacturertextBox, 0, 255, "Manufacturer ID")
-                && Check(mdevtypetextBox, 0, 255, "Device Type") && Check(mdevidtextBox, 0, 16777215, "HART Device ID"))
+            if (Sys_Edit.Check(mchtextBox, 0, 7, "HART Channel") && Sys_Edit.Check(mpreambletextBox, 5, 20, "Preamble Length")
+                && Sys_Edit.Check(maddresstextBox, 0, 63, "Module Address") && Sys_Edit.Check(mmanufacturertextBox, 0, 255, "Manufacturer ID")
+                && Sys_Edit.Check(mdevtypetextBox, 0, 255, "Device Type") && Sys_Edit.Check(mdevidtextBox, 0, 16777215, "HART Device ID"))
             {
                 DialogResult = DialogResult.OK;
             }
@@ -238,18 +238,6 @@ namespace TortaVel
         {
             DialogResult = DialogResult.Cancel;
             this.Close();
-        }
-
-        private bool Check(TextBox box, long min, long max, string name)
-        {
-            long value;
-            if (!long.TryParse(box.Text, System.Globalization.NumberStyles.Integer, null, out value) || value < min || value > max)
-            {
-                MessageBox.Show(name + " : Data is not between " + min + "~" + max, "Error",
-                      MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return false;
-            }
-            return true;
         }
     }
 }

@@ -459,7 +459,11 @@ namespace TortaVel
             this.Close();
         }
 
-        private bool Check(TextBox box, long min, long max, string name)
+        /// <summary>
+        /// False, with a message in the manner of Cmd_Edit.cmddatacheck, when the box does not hold
+        /// a whole number from min to max.
+        /// </summary>
+        internal static bool Check(TextBox box, long min, long max, string name)
         {
             long value;
             if (!long.TryParse(box.Text, System.Globalization.NumberStyles.Integer, null, out value) || value < min || value > max)
