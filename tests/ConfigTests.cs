@@ -53,16 +53,6 @@ public class ConfigTests
         return c.cmd.Skip(16).Take(c.sys.setting.cmd_count).Select(x => x.setting.in_addr).ToArray();
     }
 
-    private static Action<Form> Fill(string ok, params object[] controlsAndValues)
-    {
-        return d =>
-        {
-            for (int i = 0; i < controlsAndValues.Length; i += 2)
-                Ui.Set(d, (string)controlsAndValues[i], controlsAndValues[i + 1]);
-            Ui.Click(d, ok);
-        };
-    }
-
     [Fact]
     public void LoadDefaultSettingListsOneDeviceAndElevenCommands()
     {
@@ -105,9 +95,9 @@ public class ConfigTests
     private static void Click_LoadDefault_And_Edit(Ui ui, DeviceConfig config)
     {
         Ui.Click(config, "LDS_BTN_Click");
-        ui.Dialogs.Enqueue(Fill("OK_BTN_Click", "sintervaltextBox", "500", "spollingcomboBox", 0, "mswapcomboBox", 2));
+        ui.Dialogs.Enqueue(Ui.Fill("sintervaltextBox", "500", "spollingcomboBox", 0, "mswapcomboBox", 2));
         Ui.Menu(config, "System", "SEdit_Item_Click");
-        ui.Dialogs.Enqueue(Fill("OK_BTN_Click", "mframecomboBox", 1, "mdevidtextBox", "4660"));
+        ui.Dialogs.Enqueue(Ui.Fill("mframecomboBox", 1, "mdevidtextBox", "4660"));
         Ui.Menu(config, "HART Device 0", "MEdit_Item_Click");
     }
 
@@ -146,7 +136,7 @@ public class ConfigTests
             MForm form = ui.Connected();
             DeviceConfig config = ui.Open<DeviceConfig>(form);
             Ui.Click(config, "LDS_BTN_Click");
-            ui.Dialogs.Enqueue(Fill("OK_BTN_Click", "sintervaltextBox", "500", "stimeouttextBox", "2000", "spollingcomboBox", 0,
+            ui.Dialogs.Enqueue(Ui.Fill("sintervaltextBox", "500", "stimeouttextBox", "2000", "spollingcomboBox", 0,
                 "sretrytextBox", "5", "mbaudcomboBox", 3, "mparitycomboBox", 2, "mprotocolcomboBox", 2, "mnetidtextBox", "7", "mswapcomboBox", 3));
             Ui.Menu(config, "System", "SEdit_Item_Click");
             List<string> rows = SystemRows(config);
@@ -200,10 +190,10 @@ public class ConfigTests
             MForm form = ui.Connected();
             DeviceConfig config = ui.Open<DeviceConfig>(form);
             Ui.Click(config, "LDS_BTN_Click");
-            ui.Dialogs.Enqueue(Fill("OK_BTN_Click", "mnetworkcomboBox", 1));
+            ui.Dialogs.Enqueue(Ui.Fill("mnetworkcomboBox", 1));
             Ui.Menu(config, "System", "SAMod_Item_Click");
             Assert.Contains("already \"Ponit to Point\" mode", ui.Messages.Last());
-            ui.Dialogs.Enqueue(Fill("OK_BTN_Click", "mchtextBox", "1"));
+            ui.Dialogs.Enqueue(Ui.Fill("mchtextBox", "1"));
             Ui.Menu(config, "System", "SAMod_Item_Click");
             Assert.Contains("just supports one HART Channel : 0.", ui.Messages.Last());
             Assert.Equal(1, Tree(config).Count(t => t.StartsWith("HART Device")));
@@ -214,11 +204,11 @@ public class ConfigTests
             MForm form = ui.Connected();
             DeviceConfig config = ui.Open<DeviceConfig>(form);
             Ui.Click(config, "LDS_BTN_Click");
-            ui.Dialogs.Enqueue(Fill("OK_BTN_Click", "mchtextBox", "1"));
+            ui.Dialogs.Enqueue(Ui.Fill("mchtextBox", "1"));
             Ui.Menu(config, "System", "SAMod_Item_Click");
-            ui.Dialogs.Enqueue(Fill("OK_BTN_Click", "mchtextBox", "1", "mnetworkcomboBox", 1));
+            ui.Dialogs.Enqueue(Ui.Fill("mchtextBox", "1", "mnetworkcomboBox", 1));
             Ui.Menu(config, "System", "SAMod_Item_Click");
-            ui.Dialogs.Enqueue(Fill("OK_BTN_Click", "mchtextBox", "2"));
+            ui.Dialogs.Enqueue(Ui.Fill("mchtextBox", "2"));
             Ui.Menu(config, "System", "SAMod_Item_Click");
             Assert.Equal(2, ui.Messages.Count);
             Assert.Contains("\"Ponit to Point\" mode is already set in CH1", ui.Messages[0]);
@@ -236,12 +226,12 @@ public class ConfigTests
             MForm form = ui.Connected();
             DeviceConfig config = ui.Open<DeviceConfig>(form);
             Ui.Click(config, "LDS_BTN_Click");
-            ui.Dialogs.Enqueue(Fill("OK_BTN_Click", "mnetworkcomboBox", 1, "mcmd3comboBox", 0));
+            ui.Dialogs.Enqueue(Ui.Fill("mnetworkcomboBox", 1, "mcmd3comboBox", 0));
             Ui.Menu(config, "HART Device 0", "MEdit_Item_Click");
             Assert.DoesNotContain("Default Cmd(3)", Tree(config));
-            ui.Dialogs.Enqueue(Fill("OK_BTN_Click", "mnetworkcomboBox", 1, "maddresstextBox", "1"));
+            ui.Dialogs.Enqueue(Ui.Fill("mnetworkcomboBox", 1, "maddresstextBox", "1"));
             Ui.Menu(config, "System", "SAMod_Item_Click");
-            ui.Dialogs.Enqueue(Fill("OK_BTN_Click", "ccmdnumtextBox", "13"));
+            ui.Dialogs.Enqueue(Ui.Fill("ccmdnumtextBox", "13"));
             Ui.Menu(config, "HART Device 1", "MACmd_Item_Click");
             Assert.Equal(12, InAddresses(config).Length);
 
@@ -261,16 +251,16 @@ public class ConfigTests
         {
             MForm form = ui.Connected();
             DeviceConfig config = ui.Open<DeviceConfig>(form);
-            ui.Dialogs.Enqueue(Fill("OK_BTN_Click"));
+            ui.Dialogs.Enqueue(Ui.Fill());
             Ui.Menu(config, "System", "SAMod_Item_Click");
             foreach (string cmd in new[] { "1", "2", "6" })
             {
-                ui.Dialogs.Enqueue(Fill("OK_BTN_Click", "ccmdnumtextBox", cmd));
+                ui.Dialogs.Enqueue(Ui.Fill("ccmdnumtextBox", cmd));
                 Ui.Menu(config, "HART Device 0", "MACmd_Item_Click");
             }
             Assert.Equal(new uint[] { 0, 8, 18 }, InAddresses(config));
 
-            ui.Dialogs.Enqueue(Fill("OK_BTN_Click", "ccmdnumtextBox", "3"));
+            ui.Dialogs.Enqueue(Ui.Fill("ccmdnumtextBox", "3"));
             Ui.Menu(config, "User Cmd(2)", "CEdit_Item_Click");
             Assert.Equal(new uint[] { 0, 8, 34 }, InAddresses(config));
             Ui.Menu(config, "User Cmd(1)", "CDel_Item_Click");

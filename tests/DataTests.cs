@@ -11,16 +11,6 @@ using Xunit;
 /// </summary>
 public class DataTests
 {
-    private static Action<Form> Fill(params object[] controlsAndValues)
-    {
-        return d =>
-        {
-            for (int i = 0; i < controlsAndValues.Length; i += 2)
-                Ui.Set(d, (string)controlsAndValues[i], controlsAndValues[i + 1]);
-            Ui.Click(d, "OK_BTN_Click");
-        };
-    }
-
     /// <summary>
     /// Load Default Setting with auto polling off.
     /// </summary>
@@ -28,7 +18,7 @@ public class DataTests
     {
         return ui.Configured(config =>
         {
-            ui.Dialogs.Enqueue(Fill("spollingcomboBox", 0));
+            ui.Dialogs.Enqueue(Ui.Fill("spollingcomboBox", 0));
             Ui.Menu(config, "System", "SEdit_Item_Click");
         });
     }
@@ -53,9 +43,9 @@ public class DataTests
             // Device 0 of Load Default Setting made multi-drop, and a second multi-drop device.
             MForm form = ui.Configured(config =>
             {
-                ui.Dialogs.Enqueue(Fill("mnetworkcomboBox", 1));
+                ui.Dialogs.Enqueue(Ui.Fill("mnetworkcomboBox", 1));
                 Ui.Menu(config, "HART Device 0", "MEdit_Item_Click");
-                ui.Dialogs.Enqueue(Fill("mnetworkcomboBox", 1, "maddresstextBox", "1", "mmanufacturertextBox", "30",
+                ui.Dialogs.Enqueue(Ui.Fill("mnetworkcomboBox", 1, "maddresstextBox", "1", "mmanufacturertextBox", "30",
                     "mdevtypetextBox", "40", "mdevidtextBox", "555", "mcmd0comboBox", 2));
                 Ui.Menu(config, "System", "SAMod_Item_Click");
             });
@@ -87,7 +77,7 @@ public class DataTests
         {
             MForm form = ui.Configured(config =>
             {
-                ui.Dialogs.Enqueue(Fill("mcmd3comboBox", 0));
+                ui.Dialogs.Enqueue(Ui.Fill("mcmd3comboBox", 0));
                 Ui.Menu(config, "HART Device 0", "MEdit_Item_Click");
             });
             Device_Info info = OpenFrom<Device_Info>(form, "Device_info_PB_Click");

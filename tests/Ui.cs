@@ -243,6 +243,19 @@ public sealed class Ui : IDisposable
             c.Text = value.ToString();
     }
 
+    /// <summary>
+    /// What a test does in an edit dialog: set these controls (name, value, ...), then click OK.
+    /// </summary>
+    public static Action<Form> Fill(params object[] controlsAndValues)
+    {
+        return d =>
+        {
+            for (int i = 0; i < controlsAndValues.Length; i += 2)
+                Set(d, (string)controlsAndValues[i], controlsAndValues[i + 1]);
+            Click(d, "OK_BTN_Click");
+        };
+    }
+
     public static List<string> Rows(ListView list)
     {
         return list.Items.Cast<ListViewItem>().Select(i => string.Join(" = ", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))).ToList();
